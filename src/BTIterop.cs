@@ -151,7 +151,7 @@ namespace BTFileTransfer
 
         public static void CancelSearch()
         {
-            ibti.WaitForSearchEnd();
+            ibti.SearchStop();
         }
 
         //              Check connection states
