@@ -109,7 +109,7 @@ namespace BTFileTransfer
                 Step(send);
 
             string incoming = Path.Combine(Root(), "incoming");
-            if (UnderWay(recv) == false && settings.fRecvEnable != 0 && Directory.Exists(incoming))
+            if (UnderWay(recv) == false && settings.fRecvEnable != 0 && Directory.Exists(incoming) == true)
             {
                 string offered = Directory.GetFiles(incoming).OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
                 if (offered != null)

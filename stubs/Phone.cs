@@ -10,16 +10,16 @@ namespace Microsoft.Phone.InteropServices
     /// </summary>
     public static class ComBridge
     {
-        private static Dictionary<Guid, string> registered = new Dictionary<Guid, string>();
+        private static HashSet<Guid> registered = new HashSet<Guid>();
 
         public static void RegisterComDll(string dllName, Guid classId)
         {
-            registered[classId] = dllName;
+            registered.Add(classId);
         }
 
         public static bool IsRegistered(Guid classId)
         {
-            return registered.ContainsKey(classId);
+            return registered.Contains(classId);
         }
     }
 }
