@@ -141,16 +141,22 @@ namespace BTFileTransfer
         }
 
         /// <summary>
-        /// Unlike the guarded methods, this and the other unguarded calls use ibti directly, which
-        /// is never assigned when interop is disabled.
+        /// Like the other calls that reach the native side, this returns at once when interop is
+        /// disabled, as ibti is never assigned then.
         /// </summary>
         public static void WaitForSearchEnd()
         {
+            if (fEnableIntrop == false)
+                return;
+
             ibti.WaitForSearchEnd();
         }
 
         public static void CancelSearch()
         {
+            if (fEnableIntrop == false)
+                return;
+
             ibti.SearchStop();
         }
 
@@ -172,6 +178,9 @@ namespace BTFileTransfer
 
         public static void Receive_Cancel()
         {
+            if (fEnableIntrop == false)
+                return;
+
             ibti.CancelRecv();
         }
 
@@ -192,11 +201,17 @@ namespace BTFileTransfer
 
         public static void Send_Cancel()
         {
+            if (fEnableIntrop == false)
+                return;
+
             ibti.CancelSend();
         }
 
         public static void Send_ProcessFile(int index, string str)
         {
+            if (fEnableIntrop == false)
+                return;
+
             ibti.ProcessSend(index, str);
         }
 
@@ -221,6 +236,9 @@ namespace BTFileTransfer
 
         public static void Search_Stop()
         {
+            if (fEnableIntrop == false)
+                return;
+
             ibti.SearchStop();
         }
 

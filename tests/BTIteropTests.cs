@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using Xunit;
 
 namespace BTFileTransfer.Tests
@@ -65,6 +66,30 @@ namespace BTFileTransfer.Tests
             BTIterop.WaitForSearchEnd();
 
             Assert.True(watch.Elapsed < TimeSpan.FromSeconds(5));
+        }
+
+        [Fact]
+        public void WithInteropOffTheDevicePageRunsOnPlaceholdersWithoutTheHelper()
+        {
+            FieldInfo helper = typeof(BTIterop).GetField("ibti", BindingFlags.NonPublic | BindingFlags.Static);
+            object native = helper.GetValue(null);
+            // As when fEnableIntrop is false at start: the helper is never created.
+            BTIterop.fEnableIntrop = false;
+            helper.SetValue(null, null);
+            try
+            {
+                Search();
+                Assert.Equal(2, BTIterop.Search_GetCount());
+                BTIterop.Send_ProcessFile(0, "\\My Documents\\a.txt");
+                BTIterop.Send_Cancel();
+                BTIterop.Receive_Cancel();
+                BTIterop.CancelSearch();
+            }
+            finally
+            {
+                helper.SetValue(null, native);
+                BTIterop.fEnableIntrop = true;
+            }
         }
 
         [Fact]
