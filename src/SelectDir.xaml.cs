@@ -116,7 +116,7 @@ namespace BTFileTransfer
         }
     }
     /// <summary>
-    /// Directory entry ordered by ordinal-insensitive culture string comparison of its name.
+    /// Directory entry ordered by a culture-sensitive comparison of its name.
     /// </summary>
     public class ListDirItem : System.IComparable<ListDirItem>
     {
