@@ -154,10 +154,7 @@ namespace BTFileTransfer
 
         public static void CancelSearch()
         {
-            if (fEnableIntrop == false)
-                return;
-
-            ibti.SearchStop();
+            Search_Stop();
         }
 
         //              Check connection states
